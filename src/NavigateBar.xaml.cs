@@ -1,0 +1,229 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System.Windows.Media.Media3D;
+using System.Windows.Threading;
+using AlreBex;
+using AxMOZILLACONTROLLib;
+using System.Windows.Forms.Integration;
+using System.Windows.Interop;
+namespace AlreBex
+{
+    public partial class NavigateBar : UserControl
+    {
+        public string Url
+        {
+            get
+            {
+                return urlbox.Url;
+            }
+            set
+            {
+                urlbox.Url = value;
+                btns.url = value;
+            }
+        }
+
+        int posMax = 100;
+        int posMin = 380;
+
+        public NavigateBar()
+        {
+            InitializeComponent();
+        }
+
+        private void reload_MouseUp(object sender, MouseButtonEventArgs e)
+        {
+            if (RefreshG == null)
+            {
+                RefreshG = new BtnGeneratedEventHandler(OnRefreshG);
+            }
+            RefreshG();
+        }
+
+        private void sep_MouseUp(object sender, MouseButtonEventArgs e)
+        {
+            pos = false;
+        }
+
+
+        bool pos = false;
+        double currentPosSep = 0;
+        private void sep_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            var par = e.GetPosition(this);
+            currentPosSep = par.X;
+            pos = true;
+        }
+
+        private void Grid_MouseMove(object sender, MouseEventArgs e)
+        {
+            bool isStrecht = false;
+            if (pos == true)
+            {                
+                double dif;
+
+                var mouse = e.GetPosition(this);
+
+                var deltaPosX = mouse.X;
+
+                if (currentPosSep <= deltaPosX)
+                {
+                    dif = deltaPosX - currentPosSep;
+                    isStrecht = true;
+                }
+                else
+                {
+                    dif = currentPosSep - deltaPosX;
+                    isStrecht = false;
+                }
+
+                if (deltaPosX > posMin && deltaPosX < Application.Current.MainWindow.Width - posMax)
+                {
+                    
+                    if (isStrecht)
+                    {
+                        urlbox.Margin = new Thickness (urlbox.Margin.Left, urlbox.Margin.Top, urlbox.Margin.Right - dif, urlbox.Margin.Bottom);
+                        sep.Margin = new Thickness (0, sep.Margin.Top, sep.Margin.Right - dif, sep.Margin.Bottom);
+                        searchbox.Width = searchbox.Width - dif;
+                        currentPosSep = deltaPosX;
+                    }
+                    else
+                    {
+                        urlbox.Margin = new Thickness(urlbox.Margin.Left, urlbox.Margin.Top, urlbox.Margin.Right + dif, urlbox.Margin.Bottom);
+                        sep.Margin = new Thickness(0, sep.Margin.Top, sep.Margin.Right + dif, sep.Margin.Bottom);
+                        searchbox.Width = searchbox.Width + dif;
+                        currentPosSep = deltaPosX;
+                    }
+                }
+            }
+        }
+
+        private void navig_OnBack(object sender, EventArgs e)
+        {
+            if (Back == null)
+            {
+                Back = new BtnGeneratedEventHandler(OnBack);
+            }
+            Back();
+        }
+
+        private void navig_OnNext(object sender, EventArgs e)
+        {
+            if (Forward == null)
+            {
+                Forward = new BtnGeneratedEventHandler(OnForward);
+            }
+            Forward();
+        }
+
+        private void btns_OnHome(object sender, EventArgs e)
+        {
+            if (Home == null)
+            {
+                Home = new BtnGeneratedEventHandler(OnHome);
+            }
+            Home();
+        }
+
+        private void btns_OnShowAbout(object sender, EventArgs e)
+        {
+            if (AboutBox == null)
+            {
+                AboutBox = new BtnGeneratedEventHandler(OnAboutBox);
+            }
+            AboutBox();
+        }
+
+        private void urlbox_OnLoad(object sender, EventArgs e)
+        {
+            if (Navigate == null)
+            {
+                Navigate = new BtnStringGeneratedEventHandler(OnNavigate);
+            }
+            Navigate(Url);
+        }
+
+        private void urlbox_OnStop(object sender, EventArgs e)
+        {
+            if (Stop == null)
+            {
+                Stop = new BtnGeneratedEventHandler(OnStop);
+            }
+            Stop();
+        }
+
+        private void btns_OnNewTab(object sender, EventArgs e)
+        {
+            if (NewTab == null)
+            {
+                NewTab = new BtnGeneratedEventHandler(OnNewTab);
+            }
+            NewTab();
+        }
+
+        public void SetStatus(bool status)
+        {
+            urlbox.SetStatus(status);
+        }
+
+        private void btns_OnGoSupport(object sender, EventArgs e)
+        {
+            if (GoSupport == null)
+            {
+                GoSupport = new BtnGeneratedEventHandler(OnGoSupport);
+            }
+            GoSupport();
+        }
+
+        #region eventsdef
+        public delegate void BtnGeneratedEventHandler();
+        public event BtnStringGeneratedEventHandler OnNavigate;
+        public event BtnGeneratedEventHandler OnBack;
+        public event BtnGeneratedEventHandler OnForward;
+        public event BtnGeneratedEventHandler OnRefreshG;
+        public event BtnGeneratedEventHandler OnStop;
+        public event BtnGeneratedEventHandler OnHome;
+        public event BtnGeneratedEventHandler OnAboutBox;
+        public event BtnGeneratedEventHandler OnNewTab;
+        public event BtnGeneratedEventHandler OnGoSupport;
+        public delegate void BtnStringGeneratedEventHandler(string url);
+        BtnStringGeneratedEventHandler Navigate;
+        BtnGeneratedEventHandler Back;
+        BtnGeneratedEventHandler Forward;
+        BtnGeneratedEventHandler RefreshG;
+        BtnGeneratedEventHandler Stop;
+        BtnGeneratedEventHandler Home;
+        BtnGeneratedEventHandler AboutBox;
+        BtnGeneratedEventHandler NewTab;
+        BtnGeneratedEventHandler GoSupport;
+        BtnGeneratedEventHandler History;
+        SearchEventHandler Search;
+        #endregion
+
+        private void search_event(string txt)
+        {
+            if (Search == null)
+            {
+                Search = new SearchEventHandler(OnSearch);
+            }
+            Search(txt);
+        }
+        public delegate void SearchEventHandler(string txt);
+        public event SearchEventHandler OnSearch;
+        public event BtnGeneratedEventHandler OnHistory;
+
+       
+
+        private void btns_OnHistory(object sender, EventArgs e)
+        {
+            if (History == null)
+            {
+                History = new BtnGeneratedEventHandler(OnHistory);
+            }
+            History();
+        }
+    }
+}
