@@ -11,7 +11,6 @@ using _3DTools;
 using System.IO;
 using Gapi;
 using Gapi.Search;
-using Gapi.Xml;
 using System.Xml.XPath;
 using System.Xml;
 using GeneratePreview;
