@@ -168,6 +168,8 @@ namespace AlreBex
                 {
                     XmlElement root = doc.DocumentElement;
                     XmlElement item = doc.CreateElement("item");
+                    foreach (XmlNode noeud in doc.GetElementsByTagName("item"))
+                        numHist = Math.Max(numHist, Convert.ToInt32(noeud.Attributes["id"].InnerText));
                     numHist++;
                     item.SetAttribute("id", numHist.ToString());
                     root.AppendChild(item);

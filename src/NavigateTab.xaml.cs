@@ -124,7 +124,7 @@ namespace AlreBex
             CreerHomePageConfig(tabPage[idx].page.getUrl());
         }
 
-        private void CreerHomePageConfig(string url)
+        public static void CreerHomePageConfig(string url)
         {
             string nameDirectory = Environment.GetEnvironmentVariable("APPDATA") + "\\Selmevex";
 
@@ -603,6 +603,8 @@ namespace AlreBex
 
                 OnTitlesChanged(url, title);
 
+                if (tabHist.history == null)
+                    tabHist.history = new HistoriqueUI();
                 tabHist.history.addHist(title, url);
 
                 if (tabHist.active)
