@@ -142,6 +142,7 @@ namespace AlreBex {
                 modGenPreview2.OnImageComplete += new GenPreview.ImageGeneratedEventHandler(changeImageInteractiveVisual3D);
 
                 this.MouseWheel += Window1_Wheel;
+                this.KeyDown += Window1_KeyDown;
 
             }
 
@@ -353,7 +354,8 @@ namespace AlreBex {
 
                 InteractiveVisual3D interactiveVisual3D = viewport3D.Children[id] as InteractiveVisual3D;
                 interactiveVisual3D.Visual = CreateVisual(imageFile, id);
-                gen.ObtainPreview(resu[id + 1].Url, id + 1);
+                if (resu.ContainsKey(id + 1))
+                    gen.ObtainPreview(resu[id + 1].Url, id + 1);
             }
 
         private static void CurrentMidIndexPropertyChangedCallback(DependencyObject sender, DependencyPropertyChangedEventArgs arg) {
@@ -483,7 +485,7 @@ namespace AlreBex {
             XmlElement root = docXml.DocumentElement;
             XmlNodeList nNodes = root.GetElementsByTagName("url");
             nbresu = nNodes.Count;
-            for (int j = 1; j < nNodes.Count - 1; j++) {
+            for (int j = 1; j <= nNodes.Count; j++) {
                 Webflow.Site_web k = new Webflow.Site_web(j - 1, getURL(j - 1, docXml), getTitre(j - 1, docXml), getDescription(j - 1, docXml),
                     (System.Windows.Controls.Image)Dispatcher.Invoke(new UpdateCreimgCallback(creimg), null));
                 tab_gen.Add(j, k);

@@ -103,7 +103,8 @@ namespace AxMOZILLACONTROLLib
             int loading = generation;
             SendOrPostCallback complete = delegate
             {
-                if (loading != generation)
+                // A disposed control raises nothing more.
+                if (loading != generation || IsDisposed)
                     return;
                 Invalidate();
                 if (NavigateComplete2 != null)
