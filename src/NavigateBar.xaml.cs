@@ -155,6 +155,24 @@ namespace AlreBex
             Stop();
         }
 
+        private void urlbox_OnAddFavoris(object sender, EventArgs e)
+        {
+            if (AddFavoris == null)
+            {
+                AddFavoris = new BtnGeneratedEventHandler(OnAddFavoris);
+            }
+            AddFavoris();
+        }
+
+        private void urlbox_OnShowFavoris(object sender, EventArgs e)
+        {
+            if (Favoris == null)
+            {
+                Favoris = new BtnGeneratedEventHandler(OnFavoris);
+            }
+            Favoris();
+        }
+
         private void btns_OnNewTab(object sender, EventArgs e)
         {
             if (NewTab == null)
@@ -189,6 +207,8 @@ namespace AlreBex
         public event BtnGeneratedEventHandler OnAboutBox;
         public event BtnGeneratedEventHandler OnNewTab;
         public event BtnGeneratedEventHandler OnGoSupport;
+        public event BtnGeneratedEventHandler OnAddFavoris;
+        public event BtnGeneratedEventHandler OnFavoris;
         public delegate void BtnStringGeneratedEventHandler(string url);
         BtnStringGeneratedEventHandler Navigate;
         BtnGeneratedEventHandler Back;
@@ -200,6 +220,8 @@ namespace AlreBex
         BtnGeneratedEventHandler NewTab;
         BtnGeneratedEventHandler GoSupport;
         BtnGeneratedEventHandler History;
+        BtnGeneratedEventHandler AddFavoris;
+        BtnGeneratedEventHandler Favoris;
         SearchEventHandler Search;
         #endregion
 

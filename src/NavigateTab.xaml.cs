@@ -37,6 +37,8 @@ namespace AlreBex
 
         int widthTab = 200;
 
+        string favorisFile = Environment.GetEnvironmentVariable("APPDATA") + "\\Selmevex\\favoris.xml";
+
 
         public NavigateTab()
         {
@@ -92,6 +94,8 @@ namespace AlreBex
             int HistMargin = 0;
             if (tabHist.active)
                 HistMargin = widthTab;
+            if (tabFav.active)
+                HistMargin += widthTab;
             tabPage[idx].tab.Margin = new Thickness(HistMargin + (nbTabOpen * widthTab), 0, 0, 0);
             tabPage[idx].tab.Name = "tab" + Convert.ToString(idx);
             tabPage[idx].tab.setTitle(tabPage[idx].page.getTitle());
@@ -187,6 +191,8 @@ namespace AlreBex
             int HistMargin = 0;
             if (tabHist.active)
                 HistMargin = widthTab;
+            if (tabFav.active)
+                HistMargin += widthTab;
             tabPage[idx].tab.Margin = new Thickness(HistMargin + (nbTabOpen * widthTab), 0, 0, 0);
             tabPage[idx].tab.Name = "tab" + Convert.ToString(idx);
             tabPage[idx].tab.setTitle("Recherche : \"" + txt + "\"");
@@ -227,7 +233,7 @@ namespace AlreBex
                 tabHist.tab.OnClick += new OneTab.BtnGeneratedEventHandler(tab_OnClick);
                 tabHist.tab.OnClose += new OneTab.BtnGeneratedEventHandler(tab_OnClose);
                 tabHist.tab.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
-                tabHist.tab.Margin = new Thickness((nbTabOpen * widthTab), 0, 0, 0);
+                tabHist.tab.Margin = new Thickness((nbTabOpen * widthTab) + (tabFav.active ? widthTab : 0), 0, 0, 0);
                 tabHist.tab.Name = "tab" + Convert.ToString(idx);
                 tabHist.tab.setTitle("Historique");
                 tabHist.tab.setModeHist();
@@ -245,7 +251,7 @@ namespace AlreBex
 
         public void newFavoris()
         {
-            if (!tabHist.active)
+            if (!tabFav.active)
             {
                 if (tabActive >= 0)
                 {
@@ -266,7 +272,7 @@ namespace AlreBex
                 tabFav.tab.OnClick += new OneTab.BtnGeneratedEventHandler(tab_OnClick);
                 tabFav.tab.OnClose += new OneTab.BtnGeneratedEventHandler(tab_OnClose);
                 tabFav.tab.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
-                tabFav.tab.Margin = new Thickness((nbTabOpen * widthTab), 0, 0, 0);
+                tabFav.tab.Margin = new Thickness((nbTabOpen * widthTab) + (tabHist.active ? widthTab : 0), 0, 0, 0);
                 tabFav.tab.Name = "tab" + Convert.ToString(idx);
                 tabFav.tab.setTitle("Favoris");
                 tabFav.tab.setModeHist();
@@ -281,9 +287,40 @@ namespace AlreBex
             this.setSizeBarTab();
         }
 
+        public void addFavoris()
+        {
+            if (tabActive < 0 || tabPage[tabActive].page == null || tabHist.visible || tabFav.visible)
+                return;
+
+            XmlDocument doc = new XmlDocument();
+            if (System.IO.File.Exists(favorisFile))
+                doc.Load(favorisFile);
+            else
+                doc.AppendChild(doc.CreateElement("favoris"));
+            XmlElement item = doc.CreateElement("item");
+            item.AppendChild(doc.CreateElement("title")).InnerText = tabPage[tabActive].page.getTitle();
+            item.AppendChild(doc.CreateElement("url")).InnerText = tabPage[tabActive].page.getUrl();
+            doc.DocumentElement.AppendChild(item);
+            doc.Save(favorisFile);
+
+            if (tabFav.active)
+                this.RefreshFav();
+        }
+
         private void RefreshFav()
         {
+            tabFav.favoris.Items.Clear();
+            if (!System.IO.File.Exists(favorisFile))
+                return;
 
+            XmlDocument doc = new XmlDocument();
+            doc.Load(favorisFile);
+            foreach (XmlNode title in doc.GetElementsByTagName("title"))
+            {
+                TreeViewItem item = new TreeViewItem();
+                item.Header = title.InnerText;
+                tabFav.favoris.Items.Add(item);
+            }
         }
 
         void webflow_OnClickResult(string url)
@@ -308,7 +345,9 @@ namespace AlreBex
 
             if(!appClose)
             {
-                if (tabHist.visible)
+                if (idx == 995)
+                    marginLeft = tabFav.tab.Margin.Left;
+                else if (tabHist.visible)
                     marginLeft = tabHist.tab.Margin.Left;
                 else
                     marginLeft = tabPage[idx].tab.Margin.Left;
@@ -318,6 +357,12 @@ namespace AlreBex
             {
                 this.barTab.Children.Remove(tabHist.tab);
                 tabHist.tab = null;
+            }
+            else if (idx == 995)
+            {
+                this.barTab.Children.Remove(tabFav.tab);
+                this.content.Children.Remove(tabFav.favoris);
+                tabFav = new tabFavoris();
             }
             else
             {
@@ -333,7 +378,7 @@ namespace AlreBex
                 tabHist.active = false;
                 tabHist.visible = false;
             }
-            else
+            else if (idx != 995)
             {
                 if (tabPage[idx].type)
                 {
@@ -369,6 +414,7 @@ namespace AlreBex
                                 tabPage[j].tab.Margin = new Thickness((tabPage[j].tab.Margin.Left - 200), 0, 0, 0);
 
                             tabPage[j].tab.Active();
+                            tabPage[j].visible = true;
 
                             if (tabPage[j].type)
                                 this.content.Children.Add(tabPage[j].page);
@@ -388,8 +434,8 @@ namespace AlreBex
                     j++;
                 }
 
-                //  Si plus de page ouverte on re affiche l'historique
-                if (((cpt == 0) && (tabHist.active)) || (idx == tabActive))
+                //  Si plus de page ouverte, ou si les favoris fermés n'ont laissé aucune page affichée, on re affiche l'historique
+                if (tabHist.active && ((cpt == 0) || (idx == tabActive) || (idx == 995 && this.content.Children.Count == 0)))
                 {
                     tabHist.visible = true;
                     tabHist.tab.Active();
@@ -407,6 +453,16 @@ namespace AlreBex
                         tabHist.tab.Margin = new Thickness((tabHist.tab.Margin.Left - 200), 0, 0, 0);
                     }
                 }
+                //  Sans historique, ce sont les favoris qu'on re affiche
+                else if (tabFav.active && ((cpt == 0) || (idx == tabActive)))
+                {
+                    tabFav.visible = true;
+                    tabFav.tab.Active();
+                    this.content.Children.Add(tabFav.favoris);
+                }
+
+                if (tabFav.active && tabFav.tab.Margin.Left > marginLeft)
+                    tabFav.tab.Margin = new Thickness((tabFav.tab.Margin.Left - 200), 0, 0, 0);
             }
 
             if(!appClose)
@@ -421,7 +477,7 @@ namespace AlreBex
         {
             int idx = Convert.ToInt32(name.Substring(3));
 
-            if ((idx != tabActive) || tabHist.visible)
+            if ((idx != tabActive) || tabHist.visible || tabFav.visible)
             {
 
                 if (nbTabOpen > 1)
@@ -449,8 +505,14 @@ namespace AlreBex
                     tabHist.visible = false;
                     this.content.Children.Remove(tabHist.history);
                 }
+                if (tabFav.visible == true && idx != 995)
+                {
+                    tabFav.tab.Desactive();
+                    tabFav.visible = false;
+                    this.content.Children.Remove(tabFav.favoris);
+                }
 
-                if (idx == 999)
+                if (idx == 999 || idx == 995)
                 {
 
                     if (nbTabOpen > 0)
@@ -462,11 +524,17 @@ namespace AlreBex
                         else
                             this.content.Children.Remove(tabPage[tabActive].webflow);
                     }
-                    if (!tabHist.visible)
+                    if (idx == 999 && !tabHist.visible)
                     {
                         tabHist.visible = true;
                         tabHist.tab.Active();
                         this.content.Children.Add(tabHist.history);
+                    }
+                    else if (idx == 995 && !tabFav.visible)
+                    {
+                        tabFav.visible = true;
+                        tabFav.tab.Active();
+                        this.content.Children.Add(tabFav.favoris);
                     }
                 }
                 else
@@ -511,6 +579,8 @@ namespace AlreBex
                 i++;
             }
             if (tabHist.active)
+                cpt++;
+            if (tabFav.active)
                 cpt++;
             if (cpt > 1)
             {

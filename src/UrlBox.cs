@@ -10,6 +10,8 @@ namespace AlreBex
         // Events
         public event EventHandler OnLoad;
         public event EventHandler OnStop;
+        public event EventHandler OnAddFavoris;
+        public event EventHandler OnShowFavoris;
 
         // Methods
         public UrlBox()
@@ -20,6 +22,22 @@ namespace AlreBex
         private void favoris_MouseUp_1(object sender, MouseButtonEventArgs e)
         {
             favoris.ContextMenu.IsOpen = true;
+        }
+
+        private void addFavoris_Click(object sender, RoutedEventArgs e)
+        {
+            if (this.OnAddFavoris != null)
+            {
+                this.OnAddFavoris(null, null);
+            }
+        }
+
+        private void showFavoris_Click(object sender, RoutedEventArgs e)
+        {
+            if (this.OnShowFavoris != null)
+            {
+                this.OnShowFavoris(null, null);
+            }
         }
 
         private void stop_MouseUp(object sender, MouseButtonEventArgs e)

@@ -32,6 +32,8 @@ namespace AlreBex
             navigateBar.OnSearch += new NavigateBar.SearchEventHandler(navigateTab.getNewTabSearch);
             navigateBar.OnGoSupport += new NavigateBar.BtnGeneratedEventHandler(navigateBar_OnGoSupport);
             navigateBar.OnAboutBox += new NavigateBar.BtnGeneratedEventHandler(navigateBar_OnAboutBox);
+            navigateBar.OnAddFavoris += new NavigateBar.BtnGeneratedEventHandler(navigateTab.addFavoris);
+            navigateBar.OnFavoris += new NavigateBar.BtnGeneratedEventHandler(navigateTab.newFavoris);
 
             navigateTab.OnTitlesChanged += new NavigateTab.TitlesChangedEventHandler(navigateTab_OnTitlesChanged);
             navigateTab.OnStatusChanged += new NavigateTab.StatusChangedEventHandler(navigateBar.SetStatus);

@@ -53,6 +53,24 @@ namespace AlreBex.Tests
         }
 
         [Fact]
+        public void AjoutHisto_AdresseVisiteeUnAutreJour_AjouteUneVisite()
+        {
+            Historique h = new Historique();
+            h.ajoutHisto("Exemple", "http://a.example/page");
+            XmlDocument doc = new XmlDocument();
+            doc.Load(fichier);
+            XmlNode visite = doc.SelectSingleNode("//item[url='http://a.example/page']/date_visit");
+            visite.InnerText = (Convert.ToDouble(visite.InnerText) - 3 * 86400).ToString();
+            doc.Save(fichier);
+
+            h.ajoutHisto("Exemple", "http://a.example/page");
+            XmlNodeList visites = Item("http://a.example/page").GetElementsByTagName("date_visit");
+            Assert.Equal(2, visites.Count);
+            Assert.Equal("1", ((XmlElement)visites[0]).GetAttribute("nbr_visit"));
+            Assert.Equal("1", ((XmlElement)visites[1]).GetAttribute("nbr_visit"));
+        }
+
+        [Fact]
         public void SupprimerLien_GardeLAutreVisite_PuisRetireLItem()
         {
             Historique h = new Historique();
