@@ -16,8 +16,7 @@ namespace AlreBex
 
             // Dossier des données : Historique y écrit historique.xml, Gecko.GoHome y lit config.xml
             string nameDirectory = Environment.GetEnvironmentVariable("APPDATA") + "\\Selmevex";
-            if (!Directory.Exists(nameDirectory))
-                Directory.CreateDirectory(nameDirectory);
+            Directory.CreateDirectory(nameDirectory);
             if (!File.Exists(nameDirectory + "\\config.xml"))
                 NavigateTab.CreerHomePageConfig("http://home.browser.example/");
 
