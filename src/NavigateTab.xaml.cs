@@ -461,6 +461,15 @@ namespace AlreBex
                     this.content.Children.Add(tabFav.favoris);
                 }
 
+                //  Si aucune page n'a pris la place de la page fermée, la page active devient une page encore ouverte
+                if (idx == tabActive && nbTabOpen > 0)
+                {
+                    j = 0;
+                    while (!tabPage[j].active)
+                        j++;
+                    tabActive = j;
+                }
+
                 if (tabFav.active && tabFav.tab.Margin.Left > marginLeft)
                     tabFav.tab.Margin = new Thickness((tabFav.tab.Margin.Left - 200), 0, 0, 0);
             }
