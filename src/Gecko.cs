@@ -20,10 +20,9 @@ namespace AlreBex
     public class Gecko : UserControl
     {
         /// <summary>
-        /// Static, so every Gecko instance reports to whichever NavigateTab was passed to the most
-        /// recently constructed instance.
+        /// The NavigateTab that created this tab, to which its events are reported.
         /// </summary>
-        private static NavigateTab _navigBar;
+        private NavigateTab _navigBar;
         struct preview
         {
             public bool active;
@@ -79,7 +78,7 @@ namespace AlreBex
         }
         private void axGecko_BeforeNavigate2(object sender, AxMOZILLACONTROLLib.DWebBrowserEvents2_BeforeNavigate2Event e)
         {
-          _navigBar.getEventLoadBegin(id, axGecko.LocationURL);
+          _navigBar.getEventLoadBegin(id, e.uRL.ToString());
         }
         private void axGecko_NavigateComplete2(object sender, AxMOZILLACONTROLLib.DWebBrowserEvents2_NavigateComplete2Event e)
         {
@@ -142,6 +141,7 @@ namespace AlreBex
         public void DisposeG()
         {
             axGecko.Dispose();
+            _preview.screen.Dispose();
         }
 
         /// <summary>

@@ -90,7 +90,7 @@ namespace AlreBex
                             XmlNode parent = noeud.ParentNode;
                             parent.RemoveChild(noeud);
                         }
-                        else
+                        else if (date_visit != null)
                         {
                             noeud.RemoveChild(date_visit);
                         }
@@ -291,18 +291,18 @@ namespace AlreBex
                         categ.Header = "Hier";
 
                     }
-                    else if (i == 6)
+                    else if (i == 7)
                     {
                         categ = new TreeViewItem();
                         categ.Header = "Il y a plus d'une semaine";
                     }
-                    else if (i > 1 && i < 6)
+                    else if (i > 1 && i < 7)
                     {
                         categ = new TreeViewItem();
                         categ.Header = "Il y a " + i + " jours";
 
                     }
-                    if (i < 7)
+                    if (i < 8)
                     {
                         tp.Items.Add(categ);
                     }
@@ -313,7 +313,7 @@ namespace AlreBex
                         string mydate = dateZero.AddSeconds(d_visit).ToString("dd/MM/yyyy");
                         DateTime val1 = dateJour.AddDays(-i);
 
-                        if (mydate == val1.ToString("dd/MM/yyyy"))
+                        if (mydate == val1.ToString("dd/MM/yyyy") || (i == 19 && dateZero.AddSeconds(d_visit) < val1.Date))
                         {
                             foreach (XmlNode child in noeud.ParentNode.ChildNodes)
                             {

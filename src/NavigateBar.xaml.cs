@@ -36,16 +36,17 @@ namespace AlreBex
 
         private void reload_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            if (RefreshG == null)
+            if (OnRefreshG != null)
             {
                 RefreshG = new BtnGeneratedEventHandler(OnRefreshG);
+                RefreshG();
             }
-            RefreshG();
         }
 
         private void sep_MouseUp(object sender, MouseButtonEventArgs e)
         {
             pos = false;
+            sep.ReleaseMouseCapture();
         }
 
 
@@ -56,6 +57,7 @@ namespace AlreBex
             var par = e.GetPosition(this);
             currentPosSep = par.X;
             pos = true;
+            sep.CaptureMouse();
         }
 
         private void Grid_MouseMove(object sender, MouseEventArgs e)
@@ -103,83 +105,83 @@ namespace AlreBex
 
         private void navig_OnBack(object sender, EventArgs e)
         {
-            if (Back == null)
+            if (OnBack != null)
             {
                 Back = new BtnGeneratedEventHandler(OnBack);
+                Back();
             }
-            Back();
         }
 
         private void navig_OnNext(object sender, EventArgs e)
         {
-            if (Forward == null)
+            if (OnForward != null)
             {
                 Forward = new BtnGeneratedEventHandler(OnForward);
+                Forward();
             }
-            Forward();
         }
 
         private void btns_OnHome(object sender, EventArgs e)
         {
-            if (Home == null)
+            if (OnHome != null)
             {
                 Home = new BtnGeneratedEventHandler(OnHome);
+                Home();
             }
-            Home();
         }
 
         private void btns_OnShowAbout(object sender, EventArgs e)
         {
-            if (AboutBox == null)
+            if (OnAboutBox != null)
             {
                 AboutBox = new BtnGeneratedEventHandler(OnAboutBox);
+                AboutBox();
             }
-            AboutBox();
         }
 
         private void urlbox_OnLoad(object sender, EventArgs e)
         {
-            if (Navigate == null)
+            if (OnNavigate != null)
             {
                 Navigate = new BtnStringGeneratedEventHandler(OnNavigate);
+                Navigate(Url);
             }
-            Navigate(Url);
         }
 
         private void urlbox_OnStop(object sender, EventArgs e)
         {
-            if (Stop == null)
+            if (OnStop != null)
             {
                 Stop = new BtnGeneratedEventHandler(OnStop);
+                Stop();
             }
-            Stop();
         }
 
         private void urlbox_OnAddFavoris(object sender, EventArgs e)
         {
-            if (AddFavoris == null)
+            if (OnAddFavoris != null)
             {
                 AddFavoris = new BtnGeneratedEventHandler(OnAddFavoris);
+                AddFavoris();
             }
-            AddFavoris();
         }
 
         private void urlbox_OnShowFavoris(object sender, EventArgs e)
         {
-            if (Favoris == null)
+            if (OnFavoris != null)
             {
                 Favoris = new BtnGeneratedEventHandler(OnFavoris);
+                Favoris();
             }
-            Favoris();
         }
 
         private void btns_OnNewTab(object sender, EventArgs e)
         {
-            if (NewTab == null)
+            if (OnNewTab != null)
             {
                 NewTab = new BtnGeneratedEventHandler(OnNewTab);
+                NewTab();
             }
-            NewTab();
         }
 
         public void SetStatus(bool status)
@@ -189,11 +191,11 @@ namespace AlreBex
 
         private void btns_OnGoSupport(object sender, EventArgs e)
         {
-            if (GoSupport == null)
+            if (OnGoSupport != null)
             {
                 GoSupport = new BtnGeneratedEventHandler(OnGoSupport);
+                GoSupport();
             }
-            GoSupport();
         }
 
         #region eventsdef
@@ -227,11 +229,11 @@ namespace AlreBex
 
         private void search_event(string txt)
         {
-            if (Search == null)
+            if (OnSearch != null)
             {
                 Search = new SearchEventHandler(OnSearch);
+                Search(txt);
             }
-            Search(txt);
         }
         public delegate void SearchEventHandler(string txt);
         public event SearchEventHandler OnSearch;
@@ -241,11 +243,11 @@ namespace AlreBex
 
         private void btns_OnHistory(object sender, EventArgs e)
         {
-            if (History == null)
+            if (OnHistory != null)
             {
                 History = new BtnGeneratedEventHandler(OnHistory);
+                History();
             }
-            History();
         }
     }
 }

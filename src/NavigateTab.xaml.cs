@@ -14,7 +14,7 @@ namespace AlreBex
     {
         tabHistory tabHist;
         tabFavoris tabFav;
-        static int tabActive = -500;
+        int tabActive = -500;
         public delegate void TitlesChangedEventHandler(string url, string title);
         public event TitlesChangedEventHandler OnTitlesChanged;
 
@@ -347,7 +347,7 @@ namespace AlreBex
             {
                 if (idx == 995)
                     marginLeft = tabFav.tab.Margin.Left;
-                else if (tabHist.visible)
+                else if (idx == 999)
                     marginLeft = tabHist.tab.Margin.Left;
                 else
                     marginLeft = tabPage[idx].tab.Margin.Left;
@@ -407,8 +407,8 @@ namespace AlreBex
                 {
                     if (tabPage[j].active)
                     {
-                        if (((marginLeft > 0 && tabPage[j].tab.Margin.Left == marginLeft - 200))
-                            || (marginLeft == 0 && tabPage[j].tab.Margin.Left == marginLeft + 200))
+                        if (this.content.Children.Count == 0 && (((marginLeft > 0 && tabPage[j].tab.Margin.Left == marginLeft - 200))
+                            || (marginLeft == 0 && tabPage[j].tab.Margin.Left == marginLeft + 200)))
                         {
                             if (marginLeft == 0)
                                 tabPage[j].tab.Margin = new Thickness((tabPage[j].tab.Margin.Left - 200), 0, 0, 0);
@@ -434,8 +434,8 @@ namespace AlreBex
                     j++;
                 }
 
-                //  Si plus de page ouverte, ou si les favoris fermés n'ont laissé aucune page affichée, on re affiche l'historique
-                if (tabHist.active && ((cpt == 0) || (idx == tabActive) || (idx == 995 && this.content.Children.Count == 0)))
+                //  Si plus rien n'est affiché, on re affiche l'historique
+                if (tabHist.active && this.content.Children.Count == 0)
                 {
                     tabHist.visible = true;
                     tabHist.tab.Active();
@@ -454,7 +454,7 @@ namespace AlreBex
                     }
                 }
                 //  Sans historique, ce sont les favoris qu'on re affiche
-                else if (tabFav.active && ((cpt == 0) || (idx == tabActive)))
+                else if (tabFav.active && this.content.Children.Count == 0)
                 {
                     tabFav.visible = true;
                     tabFav.tab.Active();

@@ -354,8 +354,8 @@ namespace AlreBex {
 
                 InteractiveVisual3D interactiveVisual3D = viewport3D.Children[id] as InteractiveVisual3D;
                 interactiveVisual3D.Visual = CreateVisual(imageFile, id);
-                if (resu.ContainsKey(id + 1))
-                    gen.ObtainPreview(resu[id + 1].Url, id + 1);
+                if (resu.ContainsKey(id + 2))
+                    gen.ObtainPreview(resu[id + 2].Url, id + 2);
             }
 
         private static void CurrentMidIndexPropertyChangedCallback(DependencyObject sender, DependencyPropertyChangedEventArgs arg) {
@@ -403,9 +403,10 @@ namespace AlreBex {
                 viewport3D.Children.Add(mv3D);
                 resu.Clear();
                 getResu(mot_cle);
-                if (this.RefreshTitle == null)
+                if (this.OnRefreshTitle != null) {
                     RefreshTitle = new ClickResultEventHandler(OnRefreshTitle);
-                RefreshTitle(mot_cle);
+                    RefreshTitle(mot_cle);
+                }
             }
             if (!etat) {
                 getResu(mot_cle);
@@ -418,9 +419,10 @@ namespace AlreBex {
         }
 
         private void essai(string url) {
-            if (this.ClickResult == null)
+            if (this.OnClickResult != null) {
                 ClickResult = new ClickResultEventHandler(OnClickResult);
-            ClickResult(url);
+                ClickResult(url);
+            }
         }
 
         private System.Windows.Controls.Image creimg() {
@@ -535,7 +537,7 @@ namespace AlreBex {
             int option = 0;
             // recuperation des url dans google 
             for (i = i; i < nbres && i < tot; i++) {
-                if (i == results.Pages[option + 1] && i > 0) // gère les pages de recherches
+                if (option + 1 < results.Pages.Length && i == results.Pages[option + 1] && i > 0) // gère les pages de recherches
                 {
                     option = option + 1;
                     results = Searcher.Search(optionweb, mot_clé, results.Pages[option]);
@@ -593,9 +595,10 @@ namespace AlreBex {
             myXmlDoc.WriteEndElement();
             myXmlDoc.Close();
 
-            getInfos(resu);
+            Dictionary<int, Site_web> res = new Dictionary<int, Site_web>();
+            getInfos(res);
 
-            Dispatcher.Invoke(new UpdateViewport3DCallback(this.LoadImageToViewport3D), resu);
+            Dispatcher.Invoke(new UpdateViewport3DCallback(this.LoadImageToViewport3D), res);
 
             if (resu.Count() > 0) {
                 modGenPreview1.ObtainPreview(resu[1].Url, 1);

@@ -30,7 +30,7 @@ namespace GeneratePreview
             this._gecko.OcxState = ((System.Windows.Forms.AxHost.State)(resources.GetObject("_gecko.OcxState")));
             this._gecko.Size = new System.Drawing.Size(227, 199);
             this._gecko.TabIndex = 0;
-            this._gecko.NavigateComplete2 += new AxMOZILLACONTROLLib.DWebBrowserEvents2_NavigateComplete2EventHandler(this._gecko_NavigateComplete2);
+            this._gecko.DocumentComplete += new AxMOZILLACONTROLLib.DWebBrowserEvents2_DocumentCompleteEventHandler(this._gecko_DocumentComplete);
             // 
             // GenPreview
             // 

@@ -1,7 +1,7 @@
 /*
  * Renders a web page off-screen into a thumbnail for WPF. The caller passes a url and an id to
- * ObtainPreview, and the hidden browser navigates to the url. When navigation completes, the
- * handler draws the 1000x1000 control into a bitmap and converts it to a WPF Image. It then raises
+ * ObtainPreview, and the hidden browser navigates to the url. When the page's document is complete,
+ * the handler draws the 1000x1000 control into a bitmap and converts it to a WPF Image. It then raises
  * OnImageComplete with the stored id. Only one id is held, so a second request made before the
  * first completes overwrites it.
  */
@@ -53,8 +53,11 @@ namespace GeneratePreview
             _gecko.Dispose();
         }
 
-        void _gecko_NavigateComplete2(object sender, AxMOZILLACONTROLLib.DWebBrowserEvents2_NavigateComplete2Event e)
+        void _gecko_DocumentComplete(object sender, AxMOZILLACONTROLLib.DWebBrowserEvents2_DocumentCompleteEvent e)
         {
+            // A page with frames completes once per frame, the page itself last.
+            if (e.pDisp != _gecko.Application)
+                return;
             screen = new Bitmap(wPreview, hPreview);
             // This changes only the stored DPI. The bitmap stays 1000x1000 pixels.
             screen.SetResolution(20, 20);

@@ -14,10 +14,16 @@ using System.Windows.Forms;
 
 namespace AxMOZILLACONTROLLib
 {
-    public class DWebBrowserEvents2_BeforeNavigate2Event { }
+    public class DWebBrowserEvents2_BeforeNavigate2Event
+    {
+        public object uRL;
+    }
     public class DWebBrowserEvents2_NavigateComplete2Event { }
     public class DWebBrowserEvents2_TitleChangeEvent { }
-    public class DWebBrowserEvents2_DocumentCompleteEvent { }
+    public class DWebBrowserEvents2_DocumentCompleteEvent
+    {
+        public object pDisp;
+    }
     public class DWebBrowserEvents2_NewWindow2Event
     {
         public object ppDisp;
@@ -97,7 +103,7 @@ namespace AxMOZILLACONTROLLib
         private void Load(string url)
         {
             if (BeforeNavigate2 != null)
-                BeforeNavigate2(this, new DWebBrowserEvents2_BeforeNavigate2Event());
+                BeforeNavigate2(this, new DWebBrowserEvents2_BeforeNavigate2Event { uRL = url });
             LocationURL = url;
             LocationName = url;
             int loading = generation;
@@ -112,7 +118,7 @@ namespace AxMOZILLACONTROLLib
                 if (TitleChange != null)
                     TitleChange(this, new DWebBrowserEvents2_TitleChangeEvent());
                 if (DocumentComplete != null)
-                    DocumentComplete(this, new DWebBrowserEvents2_DocumentCompleteEvent());
+                    DocumentComplete(this, new DWebBrowserEvents2_DocumentCompleteEvent { pDisp = Application });
             };
             if (context == null)
                 complete(null);
