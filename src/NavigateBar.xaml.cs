@@ -38,8 +38,7 @@ namespace AlreBex
         {
             if (OnRefreshG != null)
             {
-                RefreshG = new BtnGeneratedEventHandler(OnRefreshG);
-                RefreshG();
+                OnRefreshG();
             }
         }
 
@@ -107,8 +106,7 @@ namespace AlreBex
         {
             if (OnBack != null)
             {
-                Back = new BtnGeneratedEventHandler(OnBack);
-                Back();
+                OnBack();
             }
         }
 
@@ -116,8 +114,7 @@ namespace AlreBex
         {
             if (OnForward != null)
             {
-                Forward = new BtnGeneratedEventHandler(OnForward);
-                Forward();
+                OnForward();
             }
         }
 
@@ -125,8 +122,7 @@ namespace AlreBex
         {
             if (OnHome != null)
             {
-                Home = new BtnGeneratedEventHandler(OnHome);
-                Home();
+                OnHome();
             }
         }
 
@@ -134,8 +130,7 @@ namespace AlreBex
         {
             if (OnAboutBox != null)
             {
-                AboutBox = new BtnGeneratedEventHandler(OnAboutBox);
-                AboutBox();
+                OnAboutBox();
             }
         }
 
@@ -143,8 +138,7 @@ namespace AlreBex
         {
             if (OnNavigate != null)
             {
-                Navigate = new BtnStringGeneratedEventHandler(OnNavigate);
-                Navigate(Url);
+                OnNavigate(Url);
             }
         }
 
@@ -152,8 +146,7 @@ namespace AlreBex
         {
             if (OnStop != null)
             {
-                Stop = new BtnGeneratedEventHandler(OnStop);
-                Stop();
+                OnStop();
             }
         }
 
@@ -161,8 +154,7 @@ namespace AlreBex
         {
             if (OnAddFavoris != null)
             {
-                AddFavoris = new BtnGeneratedEventHandler(OnAddFavoris);
-                AddFavoris();
+                OnAddFavoris();
             }
         }
 
@@ -170,8 +162,7 @@ namespace AlreBex
         {
             if (OnFavoris != null)
             {
-                Favoris = new BtnGeneratedEventHandler(OnFavoris);
-                Favoris();
+                OnFavoris();
             }
         }
 
@@ -179,8 +170,7 @@ namespace AlreBex
         {
             if (OnNewTab != null)
             {
-                NewTab = new BtnGeneratedEventHandler(OnNewTab);
-                NewTab();
+                OnNewTab();
             }
         }
 
@@ -193,8 +183,7 @@ namespace AlreBex
         {
             if (OnGoSupport != null)
             {
-                GoSupport = new BtnGeneratedEventHandler(OnGoSupport);
-                GoSupport();
+                OnGoSupport();
             }
         }
 
@@ -212,27 +201,13 @@ namespace AlreBex
         public event BtnGeneratedEventHandler OnAddFavoris;
         public event BtnGeneratedEventHandler OnFavoris;
         public delegate void BtnStringGeneratedEventHandler(string url);
-        BtnStringGeneratedEventHandler Navigate;
-        BtnGeneratedEventHandler Back;
-        BtnGeneratedEventHandler Forward;
-        BtnGeneratedEventHandler RefreshG;
-        BtnGeneratedEventHandler Stop;
-        BtnGeneratedEventHandler Home;
-        BtnGeneratedEventHandler AboutBox;
-        BtnGeneratedEventHandler NewTab;
-        BtnGeneratedEventHandler GoSupport;
-        BtnGeneratedEventHandler History;
-        BtnGeneratedEventHandler AddFavoris;
-        BtnGeneratedEventHandler Favoris;
-        SearchEventHandler Search;
         #endregion
 
         private void search_event(string txt)
         {
             if (OnSearch != null)
             {
-                Search = new SearchEventHandler(OnSearch);
-                Search(txt);
+                OnSearch(txt);
             }
         }
         public delegate void SearchEventHandler(string txt);
@@ -245,8 +220,7 @@ namespace AlreBex
         {
             if (OnHistory != null)
             {
-                History = new BtnGeneratedEventHandler(OnHistory);
-                History();
+                OnHistory();
             }
         }
     }

@@ -21,9 +21,6 @@ namespace AlreBex
         public delegate void StatusChangedEventHandler(bool status);
         public event StatusChangedEventHandler OnStatusChanged;
 
-        TitlesChangedEventHandler TitlesChanged;
-        StatusChangedEventHandler StatusChanged;
-
         int nbTabOpen = 0;
 
         public void setappClose(bool val)
@@ -559,13 +556,6 @@ namespace AlreBex
                         else
                             OnTitlesChanged(tabPage[idx].page.getUrl(), tabPage[idx].page.getTitle());
 
-                        //Pour que si il y a deja un gestionnaire d'evt on ne vienne pas en dupliquer un autre 
-                        //car cela entraîne 2 events der traités lors de l'invocation de la méthode
-                        if (TitlesChanged == null)
-                            TitlesChanged = OnTitlesChanged;
-                        if (StatusChanged == null)
-                            StatusChanged = OnStatusChanged;
-
                         OnStatusChanged(tabPage[idx].load);
                     }
                     else
@@ -673,13 +663,6 @@ namespace AlreBex
 
             if (tabPage[id].visible)
             {
-
-                //Pour que si il y a deja un gestionnaire d'evt on ne vienne pas en dupliquer un autre 
-                //car cela entraîne 2 events der traités lors de l'invocation de la méthode
-                if (TitlesChanged == null)
-                    TitlesChanged = OnTitlesChanged;
-
-
                 OnTitlesChanged(url, title);
 
                 if (tabHist.history == null)
@@ -698,16 +681,7 @@ namespace AlreBex
 
             if (tabPage[id].visible)
             {
-                //Pour que si il y a deja un gestionnaire d'evt on ne vienne pas en dupliquer un autre 
-                //car cela entraîne 2 events der traités lors de l'invocation de la méthode
-                if (TitlesChanged == null)
-                    TitlesChanged = OnTitlesChanged;
                 OnTitlesChanged(url, url);
-
-                //Pour que si il y a deja un gestionnaire d'evt on ne vienne pas en dupliquer un autre 
-                //car cela entraîne 2 events der traités lors de l'invocation de la méthode
-                if (StatusChanged == null)
-                    StatusChanged = OnStatusChanged;
 
                 OnStatusChanged(tabPage[id].load);
             }
@@ -723,11 +697,6 @@ namespace AlreBex
             tabPage[id].load = false;
             if (tabPage[id].visible)
             {
-                //Pour que si il y a deja un gestionnaire d'evt on ne vienne pas en dupliquer un autre 
-                //car cela entraîne 2 events der traités lors de l'invocation de la méthode
-                if (StatusChanged == null)
-                    StatusChanged = OnStatusChanged;
-
                 OnStatusChanged(tabPage[id].load);
             }
         }

@@ -50,8 +50,6 @@ namespace AlreBex {
         }
 
         public delegate void ClickResultEventHandler(string url);
-        private ClickResultEventHandler ClickResult;
-        private ClickResultEventHandler RefreshTitle;
 
         public event ClickResultEventHandler OnClickResult;
         public event ClickResultEventHandler OnRefreshTitle;
@@ -404,8 +402,7 @@ namespace AlreBex {
                 resu.Clear();
                 getResu(mot_cle);
                 if (this.OnRefreshTitle != null) {
-                    RefreshTitle = new ClickResultEventHandler(OnRefreshTitle);
-                    RefreshTitle(mot_cle);
+                    this.OnRefreshTitle(mot_cle);
                 }
             }
             if (!etat) {
@@ -420,8 +417,7 @@ namespace AlreBex {
 
         private void essai(string url) {
             if (this.OnClickResult != null) {
-                ClickResult = new ClickResultEventHandler(OnClickResult);
-                ClickResult(url);
+                this.OnClickResult(url);
             }
         }
 
