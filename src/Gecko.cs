@@ -113,7 +113,7 @@ namespace AlreBex
         {
             // With APPDATA set to C:\Data, the file read is C:\Data\Selmevex\config.xml. Load throws
             // if the file is missing or is not valid XML.
-            string currentSelmevexDir = Environment.GetEnvironmentVariable("APPDATA") + @"\Selmevex";;
+            string currentSelmevexDir = Environment.GetEnvironmentVariable("APPDATA") + @"\Selmevex";
             string configFilePath = currentSelmevexDir + @"\" + "config.xml";
             XmlDocument configXmlObj = new XmlDocument();
             configXmlObj.Load(configFilePath);

@@ -64,7 +64,6 @@ namespace AlreBex
             if (System.IO.File.Exists(pathhist))
             {
                 doc.Load(path + @"\historique.xml");
-                XmlElement root = doc.DocumentElement;
                 XmlNodeList nodeList = doc.GetElementsByTagName("item");
                 foreach (XmlNode noeud in nodeList)
                 {
@@ -111,11 +110,8 @@ namespace AlreBex
             XmlDocument doc = new XmlDocument();
             DateTime dateZero = new DateTime(1970, 1, 1);
             DateTime dateJour = DateTime.Now;
-            DateTime dateJMoins1 = dateJour.AddDays(-1);
             TimeSpan date1 = dateJour.Subtract(dateZero);
             double ts1 = Math.Ceiling(date1.TotalSeconds);
-            TimeSpan date2 = dateJMoins1.Subtract(dateZero);
-            double ts2 = Math.Ceiling(date2.TotalSeconds);
             bool trouve = false;
             bool trouveDate = false;
 
@@ -138,11 +134,10 @@ namespace AlreBex
                             if (node2.Name == "date_visit")
                             {
                                 double d_visit = Convert.ToDouble(node2.InnerText);
-                                DateTime dateZero2 = new DateTime(1970, 1, 1);
-                                string mydate = dateZero2.AddSeconds(d_visit).ToString("dd/MM/yyyy");
+                                string mydate = dateZero.AddSeconds(d_visit).ToString("dd/MM/yyyy");
                                 if (mydate == dateJour.ToString("dd/MM/yyyy"))
                                 {
-                                    int nb = Convert.ToInt32(node2.Attributes["nbr_visit"].InnerText.ToString());
+                                    int nb = Convert.ToInt32(node2.Attributes["nbr_visit"].InnerText);
                                     nb++;
                                     ((XmlElement)node2).SetAttribute("nbr_visit", nb.ToString());
                                     doc.Save(pathhist);
@@ -205,7 +200,6 @@ namespace AlreBex
                 string maxid = "";
                 XmlNode maxValue = null;
                 doc.Load(pathhist);
-                XmlElement root = doc.DocumentElement;
                 XmlNodeList nodeList = doc.GetElementsByTagName("item");
                 string[] idnode = new string[nodeList.Count];
                 int p = 0;
@@ -260,20 +254,18 @@ namespace AlreBex
 
         public TreeViewItem triParDate()
         {
-            DateTime dateDebut = new DateTime(1970, 1, 1);
             DateTime dateJour = DateTime.Now;
             string pathhist = path + "\\historique.xml";
 
             XmlDocument doc = new XmlDocument();
             TreeViewItem tp = new TreeViewItem();
             tp.Header = "Historique";
-            if (System.IO.File.Exists(@pathhist))
+            if (System.IO.File.Exists(pathhist))
             {
 
 
 
                 doc.Load(pathhist);
-                XmlElement root = doc.DocumentElement;
                 XmlNodeList nodeList = doc.GetElementsByTagName("date_visit");
                 TreeViewItem categ = null;
 

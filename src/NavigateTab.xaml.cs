@@ -118,10 +118,6 @@ namespace AlreBex
         {
             int idx = Convert.ToInt32(name.Substring(3));
 
-            string nameDirectory = Environment.GetEnvironmentVariable("APPDATA") + "\\Selmevex";
-
-            string nameFile = nameDirectory + "\\config.xml";
-
             CreerHomePageConfig(tabPage[idx].page.getUrl());
         }
 

@@ -385,8 +385,6 @@ namespace AlreBex {
             }
 
         private void newrech() {
-            int compt = viewport3D.Children.Count();
-
             if (etat) {
 
                 CurrentMidIndex = 0;
@@ -521,18 +519,13 @@ namespace AlreBex {
             myXmlDoc.Formatting = Formatting.Indented;
             myXmlDoc.WriteStartDocument();
             myXmlDoc.WriteStartElement("listeresultat");
-            DateTime date_debut_google = new DateTime(1970, 1, 1);
-            DateTime date = DateTime.Now;
-            TimeSpan ts = new TimeSpan();
-            ts = date.Subtract(date_debut_google);
-            Math.Ceiling(ts.TotalSeconds);
             WebSearchOptions optionweb = new WebSearchOptions();
             optionweb.LRestrict = "lang_fr";
             SearchResults results = Searcher.Search(optionweb, mot_clé, i);
             int tot = (int)results.EstimatedResultCount;
             int option = 0;
             // recuperation des url dans google 
-            for (i = i; i < nbres && i < tot; i++) {
+            for (; i < nbres && i < tot; i++) {
                 if (option + 1 < results.Pages.Length && i == results.Pages[option + 1] && i > 0) // gère les pages de recherches
                 {
                     option = option + 1;
