@@ -400,11 +400,11 @@ namespace AlreBex
                 {
                     if (tabPage[j].active)
                     {
-                        if (this.content.Children.Count == 0 && (((marginLeft > 0 && tabPage[j].tab.Margin.Left == marginLeft - 200))
-                            || (marginLeft == 0 && tabPage[j].tab.Margin.Left == marginLeft + 200)))
+                        if (this.content.Children.Count == 0 && (((marginLeft > 0 && tabPage[j].tab.Margin.Left == marginLeft - widthTab))
+                            || (marginLeft == 0 && tabPage[j].tab.Margin.Left == marginLeft + widthTab)))
                         {
                             if (marginLeft == 0)
-                                tabPage[j].tab.Margin = new Thickness((tabPage[j].tab.Margin.Left - 200), 0, 0, 0);
+                                tabPage[j].tab.Margin = new Thickness((tabPage[j].tab.Margin.Left - widthTab), 0, 0, 0);
 
                             tabPage[j].tab.Active();
                             tabPage[j].visible = true;
@@ -420,7 +420,7 @@ namespace AlreBex
                         }
                         else if (tabPage[j].tab.Margin.Left > marginLeft)
                         {
-                            tabPage[j].tab.Margin = new Thickness((tabPage[j].tab.Margin.Left - 200), 0, 0, 0);
+                            tabPage[j].tab.Margin = new Thickness((tabPage[j].tab.Margin.Left - widthTab), 0, 0, 0);
                             cpt = cpt + 1;
                         }
                     }
@@ -436,14 +436,14 @@ namespace AlreBex
 
                     if (tabHist.tab.Margin.Left > marginLeft)
                     {
-                        tabHist.tab.Margin = new Thickness((tabHist.tab.Margin.Left - 200), 0, 0, 0);
+                        tabHist.tab.Margin = new Thickness((tabHist.tab.Margin.Left - widthTab), 0, 0, 0);
                     }
                 }
                 else if (tabHist.active)
                 {
                     if (tabHist.tab.Margin.Left > marginLeft)
                     {
-                        tabHist.tab.Margin = new Thickness((tabHist.tab.Margin.Left - 200), 0, 0, 0);
+                        tabHist.tab.Margin = new Thickness((tabHist.tab.Margin.Left - widthTab), 0, 0, 0);
                     }
                 }
                 //  Sans historique, ce sont les favoris qu'on re affiche
@@ -464,7 +464,7 @@ namespace AlreBex
                 }
 
                 if (tabFav.active && tabFav.tab.Margin.Left > marginLeft)
-                    tabFav.tab.Margin = new Thickness((tabFav.tab.Margin.Left - 200), 0, 0, 0);
+                    tabFav.tab.Margin = new Thickness((tabFav.tab.Margin.Left - widthTab), 0, 0, 0);
             }
 
             if(!appClose)

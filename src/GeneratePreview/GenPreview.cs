@@ -33,8 +33,8 @@ namespace GeneratePreview
             rectanglePreview = new Rectangle(0, 0, wPreview, hPreview);
             // The browser is docked to fill this control, so it has the same 1000x1000 size as the
             // captured area.
-            Width = 1000;
-            Height = 1000;
+            Width = wPreview;
+            Height = hPreview;
         }
 
         public delegate void ImageGeneratedEventHandler(GenPreview gen, Image img, int id);
