@@ -40,7 +40,7 @@ namespace AlreBex
         /// Holds the last NewWindow2 argument object handled, so a repeat of the same object is not
         /// given a second pop-up tab.
         /// </summary>
-        AxMOZILLACONTROLLib.DWebBrowserEvents2_NewWindow2Event ee;
+        AxMOZILLACONTROLLib.DWebBrowserEvents2_NewWindow2Event lastNewWindow;
         private System.ComponentModel.IContainer components = null;
         private AxMOZILLACONTROLLib.AxMozillaBrowser axGecko;
         public Gecko(NavigateTab sender, int id)
@@ -88,9 +88,9 @@ namespace AlreBex
         {
           // Reference comparison: only the identical event object is skipped, not a new request
           // for the same address.
-          if (ee == e)
+          if (lastNewWindow == e)
             return;
-          ee = e;
+          lastNewWindow = e;
           // Handing back the tab bar's object as ppDisp makes the engine open the pop-up there
           // instead of in a separate window.
           e.ppDisp = _navigBar.getNewPopupTab();

@@ -149,11 +149,11 @@ namespace AlreBex
                         }
                         if (!trouveDate)
                         {
-                            XmlElement dateiser = doc.CreateElement("date_visit");
-                            dateiser.SetAttribute("nbr_visit", "1");
-                            XmlText disable_text = doc.CreateTextNode(ts1.ToString());
-                            node.ParentNode.AppendChild(dateiser);
-                            node.ParentNode.LastChild.AppendChild(disable_text);
+                            XmlElement nouvelleDate = doc.CreateElement("date_visit");
+                            nouvelleDate.SetAttribute("nbr_visit", "1");
+                            XmlText texteDate = doc.CreateTextNode(ts1.ToString());
+                            node.ParentNode.AppendChild(nouvelleDate);
+                            node.ParentNode.LastChild.AppendChild(texteDate);
                             doc.Save(pathhist);
                             break;
                         }

@@ -44,44 +44,41 @@ namespace AlreBex
 
         private void sep_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            pos = false;
+            sepPressed = false;
             sep.ReleaseMouseCapture();
         }
 
 
-        bool pos = false;
+        bool sepPressed = false;
         double currentPosSep = 0;
         private void sep_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            var par = e.GetPosition(this);
-            currentPosSep = par.X;
-            pos = true;
+            currentPosSep = e.GetPosition(this).X;
+            sepPressed = true;
             sep.CaptureMouse();
         }
 
         private void Grid_MouseMove(object sender, MouseEventArgs e)
         {
             bool isStrecht = false;
-            if (pos == true)
+            if (sepPressed == true)
             {                
                 double dif;
 
-                var mouse = e.GetPosition(this);
+                var mouseX = e.GetPosition(this).X;
 
-                var deltaPosX = mouse.X;
-
-                if (currentPosSep <= deltaPosX)
+                if (currentPosSep <= mouseX)
                 {
-                    dif = deltaPosX - currentPosSep;
+                    dif = mouseX - currentPosSep;
                     isStrecht = true;
                 }
                 else
                 {
-                    dif = currentPosSep - deltaPosX;
+                    dif = currentPosSep - mouseX;
                     isStrecht = false;
                 }
 
-                if (deltaPosX > posMin && deltaPosX < Application.Current.MainWindow.Width - posMax)
+                if (mouseX > posMin && mouseX < Application.Current.MainWindow.Width - posMax)
                 {
                     
                     if (isStrecht)
@@ -89,14 +86,14 @@ namespace AlreBex
                         urlbox.Margin = new Thickness (urlbox.Margin.Left, urlbox.Margin.Top, urlbox.Margin.Right - dif, urlbox.Margin.Bottom);
                         sep.Margin = new Thickness (0, sep.Margin.Top, sep.Margin.Right - dif, sep.Margin.Bottom);
                         searchbox.Width = searchbox.Width - dif;
-                        currentPosSep = deltaPosX;
+                        currentPosSep = mouseX;
                     }
                     else
                     {
                         urlbox.Margin = new Thickness(urlbox.Margin.Left, urlbox.Margin.Top, urlbox.Margin.Right + dif, urlbox.Margin.Bottom);
                         sep.Margin = new Thickness(0, sep.Margin.Top, sep.Margin.Right + dif, sep.Margin.Bottom);
                         searchbox.Width = searchbox.Width + dif;
-                        currentPosSep = deltaPosX;
+                        currentPosSep = mouseX;
                     }
                 }
             }

@@ -67,7 +67,7 @@ namespace AlreBex {
         System.Windows.Controls.Image img;
 
         string mot_cle;
-        string mot_clé;
+        string mot_cle_recherche;
         bool etat = false;
 
         int nbresu = 0;
@@ -139,12 +139,12 @@ namespace AlreBex {
                 modGenPreview1.OnImageComplete += new GenPreview.ImageGeneratedEventHandler(changeImageInteractiveVisual3D);
                 modGenPreview2.OnImageComplete += new GenPreview.ImageGeneratedEventHandler(changeImageInteractiveVisual3D);
 
-                this.MouseWheel += Window1_Wheel;
-                this.KeyDown += Window1_KeyDown;
+                this.MouseWheel += Webflow_Wheel;
+                this.KeyDown += Webflow_KeyDown;
 
             }
 
-        private void Window1_Wheel(Object sender, System.Windows.Input.MouseWheelEventArgs e) {
+        private void Webflow_Wheel(Object sender, System.Windows.Input.MouseWheelEventArgs e) {
                 this.viewport3D.Focus();
                 int delta = e.Delta;
                 if (delta > 0) {
@@ -159,7 +159,7 @@ namespace AlreBex {
                 }
             }
 
-        public void Window1_KeyDown(object sender, System.Windows.Input.KeyEventArgs e) {
+        public void Webflow_KeyDown(object sender, System.Windows.Input.KeyEventArgs e) {
                 if (e.Key == System.Windows.Input.Key.Left) {
                     if (CurrentMidIndex >= 1) {
                         CurrentMidIndex -=1;
@@ -185,7 +185,7 @@ namespace AlreBex {
                         XmlDocument docXml = new XmlDocument();
                         docXml.XmlResolver = null;
                         docXml.Load(path + "\\" + searchFile + ".xml");
-                        essai(getURL(Convert.ToInt32(CurrentMidIndex), docXml));
+                        clickResult(getURL(Convert.ToInt32(CurrentMidIndex), docXml));
                     }
                     else {
                         CurrentMidIndex = index - 1;
@@ -413,7 +413,7 @@ namespace AlreBex {
             mot_cle = tarea.Text;
         }
 
-        private void essai(string url) {
+        private void clickResult(string url) {
             if (this.OnClickResult != null) {
                 this.OnClickResult(url);
             }
@@ -491,7 +491,7 @@ namespace AlreBex {
         private void getResu(string mot_cle) {
             if (mot_cle.Length > 0) {
                 Thread thread = new Thread(new ThreadStart(GetSearchResultsLoop));
-                this.mot_clé = mot_cle;
+                this.mot_cle_recherche = mot_cle;
                 thread.Start();
             }
         }
@@ -521,7 +521,7 @@ namespace AlreBex {
             myXmlDoc.WriteStartElement("listeresultat");
             WebSearchOptions optionweb = new WebSearchOptions();
             optionweb.LRestrict = "lang_fr";
-            SearchResults results = Searcher.Search(optionweb, mot_clé, i);
+            SearchResults results = Searcher.Search(optionweb, mot_cle_recherche, i);
             int tot = (int)results.EstimatedResultCount;
             int option = 0;
             // recuperation des url dans google 
@@ -529,7 +529,7 @@ namespace AlreBex {
                 if (option + 1 < results.Pages.Length && i == results.Pages[option + 1] && i > 0) // gère les pages de recherches
                 {
                     option = option + 1;
-                    results = Searcher.Search(optionweb, mot_clé, results.Pages[option]);
+                    results = Searcher.Search(optionweb, mot_cle_recherche, results.Pages[option]);
                 }
                 myXmlDoc.WriteStartElement("ResultSearch");
                 myXmlDoc.WriteAttributeString("id", i.ToString());

@@ -20,7 +20,7 @@ namespace GeneratePreview
         /// Id from the latest ObtainPreview call, returned in OnImageComplete so callers can match
         /// images to requests.
         /// </summary>
-        private int id1;
+        private int id;
 
         private int wPreview = 1000, hPreview = 1000;
         public GenPreview()
@@ -41,9 +41,9 @@ namespace GeneratePreview
 
         public event ImageGeneratedEventHandler OnImageComplete;
 
-        public void ObtainPreview(string url, int id1)
+        public void ObtainPreview(string url, int id)
         {
-            this.id1 = id1;
+            this.id = id;
             _gecko.Navigate(url);
             _gecko.IsAccessible = false;
         }
@@ -65,7 +65,7 @@ namespace GeneratePreview
             Image img = new Image();
             img.Source = loadBitmap(screen);
             if (OnImageComplete != null)
-                OnImageComplete(this, img, id1);
+                OnImageComplete(this, img, id);
             // The Image that was handed out does not use screen, because loadBitmap built it from
             // a separate GDI bitmap.
             screen.Dispose();            
